@@ -1,0 +1,24 @@
+using Sytazo.Pipe.Protocol;
+
+namespace CyriDex.Pipe.Messages
+{
+    /// <summary>
+    /// The id in this attribute lets the loader match incoming data to this class.
+    /// </summary>
+    [Message(MessageIds.AppHandshake)]
+    public class AppHandshakeMessage : ParametersMessage
+    {
+        public string AppName
+        {
+            get
+            {
+                // An unset name reads back as an empty string, not null.
+                return GetParameter(0);
+            }
+            set
+            {
+                SetParameter(value, 0);
+            }
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Threading;
+using Sytazo.Windows;
+
+namespace CyriDex.Utils.MessageBox
+{
+    /// <summary>
+    /// Shows MessageWindow modally and returns the button the user chose.
+    /// </summary>
+    public class DialogProvider : Sytazo.Windows.DialogProvider
+    {
+        private MessageWindow _messageWindow;
+        private const MessageBoxButton DefaultMessageBoxButton = MessageBoxButton.OK;
+        private const MessageBoxImage DefaultMessageBoxImage = MessageBoxImage.None;
+
+        protected override Window GetWindow(DependencyObject owner)
+        {
+            // MainWindow is only read on the UI thread. From another thread, only a window found
+            // from the owner is returned.
+            if (Application.Current.Dispatcher == Dispatcher.CurrentDispatcher)
+            {
+                return owner != null ? Window.GetWindow(owner) : Application.Current.MainWindow;
+            }
+            return owner != null ? Window.GetWindow(owner) : null;
+        }
+
+        public override MessageBoxResult Show(string messageBoxText, DependencyObject owner = null)
+        {
+            return this.Show(messageBoxText, string.Empty, DefaultMessageBoxButton, DefaultMessageBoxImage, owner);
+        }
+
+        public override MessageBoxResult Show(string messageBoxText, string caption, DependencyObject owner = null)
+        {
+            return this.Show(messageBoxText, caption, DefaultMessageBoxButton, DefaultMessageBoxImage, owner);
+        }
+
+        public override MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, DependencyObject owner = null)
+        {
+            return this.Show(messageBoxText, caption, button, DefaultMessageBoxImage, owner);
+        }
+
+        public override MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, DependencyObject owner = null)
+        {
+            _messageWindow = new MessageWindow
+            {
+                Message = messageBoxText,
+                Caption = caption,
+                MessageBoxButton = button,
+                IrelevantMessageBoxImage = icon
+            };
+
+            if (owner != null && GetWindow(owner) != null)
+            {
+                _messageWindow.Owner = GetWindow(owner);
+            }
+            else
+            {
+                // With no usable owner, the dialog is tied to the application's main window.
+                _messageWindow.Owner = Application.Current.MainWindow;
+            }
+
+            _messageWindow.ShowDialog();
+
+            MessageBoxResult result = _messageWindow.MessageBoxResult;
+            _messageWindow = null;
+
+            return result;
+        }
+
+        public MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, VkeMessageBoxImage icon, DependencyObject owner = null)
+        {
+            _messageWindow = new MessageWindow
+            {
+                Message = messageBoxText,
+                Caption = caption,
+                MessageBoxButton = button,
+                MessageBoxImage = icon
+            };
+
+            if (owner != null && GetWindow(owner) != null)
+            {
+                _messageWindow.Owner = GetWindow(owner);
+            }
+            else
+            {
+                _messageWindow.Owner = Application.Current.MainWindow;
+            }
+
+            _messageWindow.ShowDialog();
+
+            // Closing without a button keeps the default set by MessageBoxButton, for example
+            // Cancel or No.
+            int result = _messageWindow != null ? (int)_messageWindow.MessageBoxResult : 0;
+            _messageWindow = null;
+
+            return (MessageBoxResult)result;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace CyriDex.Utils
+{
+    public static class StringMethods
+    {
+        /// <summary>
+        /// Shortens str to finalLength characters, keeping its last endLength characters behind
+        /// "...". Example: length 30, tolerence 20, end 5, final 15 gives 7 chars + "..." + 5
+        /// chars.
+        /// </summary>
+        public static String ToUserFriendlyString(this String str, int tolerenceLength, int endLength, int finalLength)
+        {
+            var result = str;
+            // Input that fails these checks comes back unchanged. finalLength - endLength must be
+            // at least 3, or Substring throws.
+            if (!String.IsNullOrEmpty(str) && str.Length > tolerenceLength
+                && endLength < tolerenceLength && finalLength <= tolerenceLength)
+            {
+                const String ellispes = "...";
+                var end = str.Substring(str.Length - endLength, endLength);
+                var start = str.Substring(0, finalLength - endLength - ellispes.Length);
+                result = string.Format("{0}{1}{2}", start, ellispes, end);
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using DirectShowLib;
+using Sytazo.MediaDevice.Models;
+
+namespace Sytazo.MediaDevice.Services.Videos
+{
+    public class VideoInputService : IVideoInputService
+    {
+        public IList<IDeviceInfo> GetDevicesInfo()
+        {
+            var devices = DsDevice.GetDevicesOfCat(FilterCategory.VideoInputDevice);
+
+            IList<IDeviceInfo> videos = new List<IDeviceInfo>();
+
+            foreach (DsDevice device in devices)
+            {
+                VideoInfo info = new VideoInfo();
+                info.DeviceName = device.Name;
+                info.DevicePath = device.DevicePath;
+                info.Moniker = device.Mon;
+                videos.Add(info);
+            }
+
+            return videos;
+        }
+
+        /// <summary>
+        /// Matches DevicePath exactly against a fresh enumeration. An unknown path or any error
+        /// gives an empty list.
+        /// </summary>
+        public IList<VideoInfo.Resolution> GetAllAvailableResolution(string devicePath)
+        {
+            try
+            {
+                foreach (var dev in GetDevicesInfo())
+                {
+                    if (dev.DevicePath == devicePath)
+                    {
+                        return GetAllAvailableResolution(dev);
+                    }
+                }
+
+            }
+            catch (Exception)
+            {
+            }
+
+            return new List<VideoInfo.Resolution>(); ;
+        }
+
+
+        /// <summary>
+        /// Opens the device as a source filter in a new graph and reads the formats offered by its
+        /// first capture pin. Any error ends the scan and returns whatever was gathered up to that
+        /// point.
+        /// </summary>
+        public IList<VideoInfo.Resolution> GetAllAvailableResolution(IDeviceInfo videoInfo)
+        {
+            List<VideoInfo.Resolution> resolutions = new List<VideoInfo.Resolution>();
+
+            try
+            {
+                IBaseFilter deviceFilter = null;
+                IFilterGraph2 graphBuilder = new FilterGraph() as IFilterGraph2;
+
+                if (graphBuilder != null)
+                {
+                    graphBuilder.AddSourceFilterForMoniker(videoInfo.Moniker, null,
+                        videoInfo.DeviceName, out deviceFilter);
+                }
+                else
+                {
+                    return resolutions;
+                }
+
+                // Index 0 takes the first capture pin. A device without one yields an empty list.
+                IPin capturePin = DsFindPin.ByCategory(deviceFilter, PinCategory.Capture, 0);
+
+                if (capturePin != null)
+                {
+                    IEnumMediaTypes mediaTypeEnum;
+                    capturePin.EnumMediaTypes(out mediaTypeEnum);
+
+                    AMMediaType[] pinMediaTypes = new AMMediaType[1];
+                    var fetched = IntPtr.Zero;
+                    mediaTypeEnum.Next(1, pinMediaTypes, fetched);
+
+                    var videInfo = new VideoInfoHeader();
+                    var maxSize = 0;
+                    var maxDepth = 0;
+                    // Reads one media type per pass until the enumerator supplies no more.
+                    while (pinMediaTypes.Any() && pinMediaTypes[0] != null)
+                    {
+                        // formatPtr is read as a VideoInfoHeader. Types whose header size or bit
+                        // count is zero are skipped.
+                        Marshal.PtrToStructure(pinMediaTypes[0].formatPtr, videInfo);
+
+                        if (videInfo.BmiHeader.Size != 0 && videInfo.BmiHeader.BitCount != 0)
+                        {
+                            // Only formats at the highest bit depth seen are kept. For example,
+                            // 640x480 at 16 bits followed by 1280x720 at 24 bits leaves just
+                            // 1280x720 and any later 24-bit sizes.
+                            if (videInfo.BmiHeader.BitCount > maxDepth)
+                            {
+                                resolutions.Clear();
+                                maxSize = 0;
+                                maxDepth = videInfo.BmiHeader.BitCount;
+                            }
+
+
+                            resolutions.Add(new VideoInfo.Resolution { Width = videInfo.BmiHeader.Width, Height = videInfo.BmiHeader.Height });
+
+                            if (videInfo.BmiHeader.Width > maxSize || videInfo.BmiHeader.Height > maxSize)
+                            {
+                                maxSize = Math.Max(videInfo.BmiHeader.Width, videInfo.BmiHeader.Height);
+                            }
+                        }
+                        mediaTypeEnum.Next(1, pinMediaTypes, fetched);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+
+            // Identical sizes reported by several formats collapse by value, then the list is
+            // sorted by width.
+            return resolutions.Distinct().OrderBy(d => d.Width).ToList(); ;
+        }
+    }
+}
