@@ -163,12 +163,32 @@ namespace Sytazo.Algorithm.MathLibrary
             return LineRelation.DifferentPlanes;
         }
 
+        /// <summary>
+        /// Bisects the angle between line1's and line2's directions (Vector1), through the point
+        /// where the lines cross. Parallel lines give the line midway between them; coincident or
+        /// degenerate lines give null.
+        /// </summary>
         public static Line AngleBisector(Line line1, Line line2)
         {
-
-
-            return null;
-
+            var vector1 = line1.Vector1();
+            var vector2 = line2.Vector1();
+            if (vector1.Length < MathHelper.Zero || vector2.Length < MathHelper.Zero || IsCoinCide(line1, line2))
+            {
+                return null;
+            }
+            if (IsParallel(line1, line2))
+            {
+                var middlePoint = PointsCompute.MiddlePoint(line1.Point1, PointsCompute.VerticalPointAboutLine(line2, line1.Point1));
+                return new Line(middlePoint, middlePoint + vector1);
+            }
+            var abc1 = line1.LineExpression();
+            var abc2 = line2.LineExpression();
+            var denominator = abc1[0] * abc2[1] - abc2[0] * abc1[1];
+            var crossPoint = new Point((abc1[1] * abc2[2] - abc2[1] * abc1[2]) / denominator,
+                (abc1[2] * abc2[0] - abc2[2] * abc1[0]) / denominator);
+            vector1.Normalize();
+            vector2.Normalize();
+            return new Line(crossPoint, crossPoint + vector1 + vector2);
         }
     }
 }
