@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace Sytazo.MediaDevice.Models
@@ -32,10 +31,5 @@ namespace Sytazo.MediaDevice.Models
             DevicePath = string.Empty;
             DeviceName = string.Empty;
         }
-    }
-
-    public class AudioEventArgs : EventArgs
-    {
-        public float LastPeak;
     }
 }

@@ -155,8 +155,9 @@ namespace Sytazo.MediaDevice.Services.Audios
                 _count++;
                 if (_count >= SampleRateToNotification)
                 {
-                    // Scaled by 100, so a top sample of 0.5 reports 50.
-                    _lastPeak = Math.Max(_maxValue, _minValue) * 100;
+                    // The larger of the highest sample and the size of the lowest, scaled by 100, so a
+                    // max of 0.25 and a min of -0.5 report 50.
+                    _lastPeak = Math.Max(_maxValue, Math.Abs(_minValue)) * 100;
 
                     // Reset runs before the event is raised, so the next window starts from zero
                     // even if a handler throws.
