@@ -121,6 +121,14 @@ namespace CyriDex.Custom
         /// </summary>
         public static List<string> SupportFileExtensions { get; private set; }
 
+        /// <summary>
+        /// Whether this is the stand-alone CyriDex install.
+        /// </summary>
+        public static bool IsCyriDex
+        {
+            get { return Utils.InstallationHelper.IsIndependentInstall(); }
+        }
+
         #endregion
 
         #region Methods

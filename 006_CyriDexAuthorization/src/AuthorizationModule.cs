@@ -8,6 +8,7 @@ using Sytazo.IO.Log;
 using Sytazo.Windows;
 using CyriDex.Business.Services.SM;
 using CyriDex.Business;
+using CyriDex.Custom;
 
 namespace CyriDex.Authorization
 {
