@@ -77,6 +77,7 @@ namespace SEP.UI.Views_.LoginWindow
 
             // 绑定自动完成列表
             this.LoginView.UserNameAutoComplete.AutoCompleteSource = ViewModel.UserList;
+            ViewModel.CloseAction = this.Close;
         }
 
         /// <summary>

@@ -6,7 +6,6 @@ using System.Windows;
 using Sytazo.Pipe.Http;
 using Sytazo.SEP.CloudResource;
 using Sytazo.SEP.Foundation.CloudResource;
-using Sytazo.SEP.UI.Utilities;
 using Sytazo.Windows;
 using SEP.UI.Views_.LoginWindow.CloudResource;
 using Binding = System.Windows.Data.Binding;

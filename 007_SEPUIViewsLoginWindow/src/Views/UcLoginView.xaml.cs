@@ -28,6 +28,11 @@ namespace SEP.UI.Views_.LoginWindow.Views
             SetSelection(this.PwbPassword, this.PwbPassword.Password.Length, 0);
         }
 
+        private void PwbPassword_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((LoginWindowViewModel)this.DataContext).Password = this.PwbPassword.Password;
+        }
+
         private void PwbPassword_OnLostFocus(object sender, RoutedEventArgs e)
         {
             // The hint returns only when the field holds nothing but whitespace, so a password of

@@ -1,5 +1,4 @@
 using System.Windows;
-using Message = Sytazo.Windows.Messages.Message;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace SEP.UI.Views_.LoginWindow.Views

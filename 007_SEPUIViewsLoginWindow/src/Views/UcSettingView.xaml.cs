@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using Message = Sytazo.Windows.Messages.Message;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace SEP.UI.Views_.LoginWindow.Views
