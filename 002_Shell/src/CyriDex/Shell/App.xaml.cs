@@ -61,8 +61,10 @@ namespace CyriDex.Shell
             base.OnStartup(e);
             // Order matters: the bootstrapper loads all modules before the update check is
             // scheduled.
+            this.Extensions.Add(new ExceptionExtension());
             this.Extensions.Add(new BootstrappExtension());
             this.Extensions.Add(new AutoUpdateExtension());
+            this.Extensions.Add(new UgeeDriverRecoverExtension());
 
             // The single-instance guard is stopped right after startup.
             Sytazo.SingeInstance.SingleInstance.Stop();

@@ -30,6 +30,15 @@ namespace CyriDex.Shell
         }
 
         /// <summary>
+        /// Shows the shell as the application's main window.
+        /// </summary>
+        protected override void InitializeShell()
+        {
+            Application.Current.MainWindow = (Window)this.Shell;
+            Application.Current.MainWindow.Show();
+        }
+
+        /// <summary>
         /// 配置程序的目录内容
         /// </summary>
         protected override void ConfigureAggregateCatalog()
@@ -44,6 +53,8 @@ namespace CyriDex.Shell
             this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Sytazo.SEP.CloudResource.CloudResourceService).Assembly)); //云资源
             // Cloud account service assembly.
             this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(SEP.Business.Account.AccountService).Assembly)); //云账号
+            this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Communication.Torrara.CommunicationModule).Assembly));
+            this.AggregateCatalog.Catalogs.Add(new AssemblyCatalog(typeof(Authorization.AuthorizationModule).Assembly));
         }
 
         /// <summary>

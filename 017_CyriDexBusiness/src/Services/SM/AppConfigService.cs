@@ -13,7 +13,8 @@ namespace CyriDex.Business.Services.SM
 
         public static readonly AppConfigData ConfigData = new AppConfigData
         {
-            RepairUgeeDriverOnLaunch = bool.Parse(Setting("RepairUgeeDriverOnLaunch", "false"))
+            RepairUgeeDriverOnLaunch = bool.Parse(Setting("RepairUgeeDriverOnLaunch", "false")),
+            DigipadDriverRepairCommand = Setting("DigipadDriverRepairCommand", string.Empty)
         };
 
         /// <summary>
@@ -41,12 +42,18 @@ namespace CyriDex.Business.Services.SM
 
         private static string Setting(string key, string defaultValue)
         {
-            return ConfigurationManager.AppSettings[key] ?? defaultValue;
+            var value = ConfigurationManager.AppSettings[key];
+            return string.IsNullOrEmpty(value) ? defaultValue : value;
         }
     }
 
     public class AppConfigData
     {
         public bool RepairUgeeDriverOnLaunch { get; set; }
+
+        /// <summary>
+        /// The Digipad driver's repair program and its arguments, e.g. "C:\Drivers\Repair.exe" /quiet.
+        /// </summary>
+        public string DigipadDriverRepairCommand { get; set; }
     }
 }

@@ -1,6 +1,5 @@
 using System.Windows.Interop;
 using System.Windows.Threading;
-using GlobalHotKey;
 using System.ServiceModel;
 using System.Windows;
 using CyriDex.UI.Helpers;
