@@ -216,7 +216,7 @@ namespace DrareNex
                 if (ex != null) sb.AppendLine(ex.ToString());
                 sb.AppendLine("----------------------------------------");
             }
-            var logPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateLog.txt");
+            var logPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateLog.txt");
             if (File.Exists(logPath))
             {
                 try
