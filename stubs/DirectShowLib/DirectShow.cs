@@ -182,7 +182,7 @@ namespace DirectShowLib
                     header.BmiHeader.BitCount = (short)format[2];
                     var block = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(VideoInfoHeader)));
                     Marshal.StructureToPtr(header, block, false);
-                    ppMediaTypes[i] = new AMMediaType { formatPtr = block, formatSize = Marshal.SizeOf(typeof(VideoInfoHeader)) };
+                    ppMediaTypes[i] = new AMMediaType { formatPtr = block };
                     fetched++;
                 }
             }
@@ -196,7 +196,6 @@ namespace DirectShowLib
 
     public class AMMediaType
     {
-        public int formatSize;
         public IntPtr formatPtr;
     }
 

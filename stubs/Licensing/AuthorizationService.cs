@@ -134,16 +134,13 @@ namespace Sytazo.Platform
 
         public string SerialCode { get; set; }
 
-        /// <summary>
-        /// Set when the host takes the request over from the library.
-        /// </summary>
-        public bool IsCanceled { get; private set; }
-
         public event Action<ActivatedArgs> ActivateAsyncCallback;
 
+        /// <summary>
+        /// The host takes the request over; the stand-in has no dialog of its own to cancel.
+        /// </summary>
         public void Cancel()
         {
-            IsCanceled = true;
         }
 
         /// <summary>

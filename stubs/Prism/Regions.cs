@@ -76,10 +76,5 @@ namespace Microsoft.Practices.Prism.Regions
         {
             _mappings.Add(controlType, adapter);
         }
-
-        public IRegionAdapter GetMapping(Type controlType)
-        {
-            return _mappings[controlType];
-        }
     }
 }
