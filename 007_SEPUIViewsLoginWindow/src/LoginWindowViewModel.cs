@@ -137,10 +137,10 @@ namespace SEP.UI.Views_.LoginWindow
                 }
                 return;
             }
-            RaiseViewSwitched(LoginView.CancelLogining);
             ShowError(response.StatusCode == ResponseCode.UserNameNotExist ? "用户名不存在"
                 : response.StatusCode == ResponseCode.PasswordIncorrect ? "密码错误"
                 : "无法连接服务器，请检查服务器设置");
+            RaiseViewSwitched(LoginView.CancelLogining);
         }
 
         /// <summary>
