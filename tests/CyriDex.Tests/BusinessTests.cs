@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using CyriDex.Business.AutoUpdate;
 using CyriDex.Business.Helpers;
 using CyriDex.Business.Services.SM;
@@ -73,6 +75,27 @@ namespace CyriDex.Tests
             {
                 AppConfigService.LanguageChanged -= handler;
                 AppConfigService.AppLang = original;
+            }
+        }
+
+        [Fact]
+        public void SystemLanguageTakesTheUpdatersNeutralForm()
+        {
+            var culture = Thread.CurrentThread.CurrentUICulture;
+            var domain = AppDomain.CreateDomain("fr-FR", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(() =>
+                {
+                    Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr-FR");
+                    AppDomain.CurrentDomain.SetData("AppLang", AppConfigService.AppLang);
+                });
+                Assert.Equal("fr", domain.GetData("AppLang"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+                AppDomain.Unload(domain);
             }
         }
     }

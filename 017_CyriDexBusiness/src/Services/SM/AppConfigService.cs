@@ -9,7 +9,7 @@ namespace CyriDex.Business.Services.SM
     /// </summary>
     public static class AppConfigService
     {
-        private static string _appLang = Setting("AppLang", CultureInfo.CurrentUICulture.Name);
+        private static string _appLang = Setting("AppLang", CultureInfo.CurrentUICulture.Parent.Name);
 
         public static readonly AppConfigData ConfigData = new AppConfigData
         {
