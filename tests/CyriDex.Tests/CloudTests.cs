@@ -108,7 +108,8 @@ namespace CyriDex.Tests
         [Fact]
         public void LoginCacheRoundTrips()
         {
-            var cache = new LoginCache("test-" + Guid.NewGuid().ToString("N") + ".ini");
+            var name = "test-" + Guid.NewGuid().ToString("N") + ".ini";
+            var cache = new LoginCache(name);
             Assert.Empty(cache.UserList);
             Assert.Equal("http://class.example:9093", cache.GetWebAddress());
             cache.TryAddUser("a");
@@ -121,6 +122,8 @@ namespace CyriDex.Tests
             Assert.Equal("http://127.0.0.1:9000", cache.GetWebAddress());
             cache.SetWebAddress("http://localhost:1");
             Assert.Equal("http://localhost:1", cache.GetWebAddress());
+            cache.SetWebAddress("https://localhost:1");
+            Assert.Equal("https://localhost:1", cache.GetWebAddress());
 
             string password;
             Assert.False(cache.TryGetPassword("a", out password));
@@ -128,6 +131,11 @@ namespace CyriDex.Tests
             cache.SetPortrait("a", "a.png");
             Assert.True(cache.TryGetPassword("a", out password));
             Assert.Equal("secret", password);
+            cache.SetLoggedPassword("hidden");
+            Assert.Equal("hidden", cache.GetLoggedPassword());
+            var file = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Velsatec", name));
+            Assert.DoesNotContain("secret", file);
+            Assert.DoesNotContain("hidden", file);
             string portrait;
             Assert.True(cache.TryGetPortrait("a", out portrait));
             Assert.Equal("a.png", portrait);

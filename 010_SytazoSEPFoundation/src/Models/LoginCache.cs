@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
+using System.Security.Cryptography;
 using System.Text;
 using Sytazo.SEP.Foundation.Utilities;
 
 namespace Sytazo.SEP.Foundation.Models {
     public class LoginCache {
         private const string HttpPrefix = "http://";
+        private const string HttpsPrefix = "https://";
         private const string Section    = "Login";
         private readonly string _cachePath;
 
@@ -60,11 +62,11 @@ namespace Sytazo.SEP.Foundation.Models {
         }
 
         public string GetLoggedPassword() {
-            return Read( "#LoggedPassword", string.Empty );
+            return Unprotect( Read( "#LoggedPassword", string.Empty ) );
         }
 
         public void SetLoggedPassword( string password ) {
-            Write( "#LoggedPassword", password );
+            Write( "#LoggedPassword", Protect( password ) );
         }
 
         public string GetLastUser() {
@@ -85,7 +87,7 @@ namespace Sytazo.SEP.Foundation.Models {
 
         public string GetWebAddress() {
             string address = Read( "#WebAddress", "class.example:9093" );
-            return address.StartsWith( HttpPrefix ) ? address : HttpPrefix + address;
+            return address.StartsWith( HttpPrefix ) || address.StartsWith( HttpsPrefix ) ? address : HttpPrefix + address;
         }
 
         public void SetWebAddress( string address ) {
@@ -95,7 +97,7 @@ namespace Sytazo.SEP.Foundation.Models {
         public bool TryGetPassword( string user, out string password ) {
             UserInfo info;
             if ( TryGetUserInfo( user, out info ) ) {
-                password = info.Password;
+                password = Unprotect( info.Password );
                 return !string.IsNullOrEmpty( password );
             }
             password = string.Empty;
@@ -107,7 +109,7 @@ namespace Sytazo.SEP.Foundation.Models {
             if ( !TryGetUserInfo( user, out info ) ) {
                 info = new UserInfo();
             }
-            info.Password = password;
+            info.Password = Protect( password );
             SetUserInfo( user, info );
         }
 
@@ -161,6 +163,25 @@ namespace Sytazo.SEP.Foundation.Models {
 
             [DataMember( Name = "Portrait" )]
             public string UserPortrait { get; set; }
+        }
+
+        // Passwords are kept encrypted for the current Windows user, never as plain text.
+        private static string Protect( string value ) {
+            if ( string.IsNullOrEmpty( value ) ) {
+                return string.Empty;
+            }
+            return Convert.ToBase64String( ProtectedData.Protect( Encoding.UTF8.GetBytes( value ), null, DataProtectionScope.CurrentUser ) );
+        }
+
+        private static string Unprotect( string value ) {
+            if ( string.IsNullOrEmpty( value ) ) {
+                return string.Empty;
+            }
+            try {
+                return Encoding.UTF8.GetString( ProtectedData.Unprotect( Convert.FromBase64String( value ), null, DataProtectionScope.CurrentUser ) );
+            } catch ( Exception ) {
+                return string.Empty;
+            }
         }
 
         private void Write( string key, string value ) {

@@ -14,8 +14,8 @@ namespace Sytazo.SEP.Foundation.Utilities {
         }
 
         public static string ReadValue( string section, string key, string path ) {
-            StringBuilder temp = new StringBuilder( 255 );
-            GetPrivateProfileString( section, key, "", temp, 255, path );
+            StringBuilder temp = new StringBuilder( 1024 );
+            GetPrivateProfileString( section, key, "", temp, 1024, path );
 
             return temp.ToString();
         }
