@@ -281,14 +281,25 @@ namespace DrareNex
                 {
                     ShowUpdateInfoWindow(UpdateWindowType.IsNewest, "");
                     Dispatcher.Invoke(new Action(Close));
+                    return;
                 }
-                else if (!_startArgs.Contains("Restart")) RestartSelfAsAdmin(_startArgs + "Restart");
+                else if (!_startArgs.Contains("Restart"))
+                {
+                    RestartSelfAsAdmin(_startArgs + "Restart");
+                    return;
+                }
                 if (Update.GetFreeSpaceInKb() < Update.GetNeedSpaceInKb())
+                {
                     ShowUpdateFailWindow(Update.GetLan("log_DiskSpace"), null, false);
+                    return;
+                }
                 Update.CreateFolder(_params.Path.BackupFolder);
                 Update.CreateFolder(_params.Path.DownLoadFolder);
                 if (!Directory.Exists(_params.Path.BackupFolder) || !Directory.Exists(_params.Path.DownLoadFolder))
+                {
                     ShowUpdateFailWindow(Update.GetLan("log_CreateFolder"), new DirectoryNotFoundException(), true);
+                    return;
+                }
                 try
                 {
                     var addr = _params.Path.RemoteServer + _params.Path.RemoteFolder + _params.Name.FileInfo;
@@ -297,8 +308,9 @@ namespace DrareNex
                 catch (Exception ex)
                 {
                     ShowUpdateFailWindow(string.Format(Update.GetLan("log_Download"), _params.Name.FileInfo), ex, true);
+                    return;
                 }
-                ReadyForUpdate();
+                e.Result = ReadyForUpdate();
             }
             catch (Exception ex)
             {
@@ -328,6 +340,7 @@ namespace DrareNex
         private void updateWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             CloseBeingUpdateWindow();
+            if (!Equals(e.Result, true)) return;
             var exeName = _params.Name.MainProcessName;
             if (!Process.GetProcesses().Any(proc => Equals(proc.ProcessName, exeName)))
             {
@@ -349,12 +362,13 @@ namespace DrareNex
             updateWork.Start();
         }
 
-        private void ReadyForUpdate()
+        private bool ReadyForUpdate()
         {
             if (!CreateNeedUpdateList()) throw new Exception("CreateNeedUpdateList()");
             if (!BackupNeedUpdateList()) throw new Exception("BackupNeedUpdateList()");
-            UpdateUpdateSelf();
+            if (!UpdateUpdateSelf()) return false;
             if (!DownLoadFiles()) throw new Exception("DownLoadFiles()");
+            return true;
         }
 
         private bool CreateNeedUpdateList()
@@ -406,7 +420,7 @@ namespace DrareNex
             return true;
         }
 
-        private void UpdateUpdateSelf()
+        private bool UpdateUpdateSelf()
         {
             UpdateFile updateUpdateFile = new UpdateFile();
             foreach (var needUpdateFile in _needUpdateFiles.Where(needUpdateFile => needUpdateFile.Name == _params.Name.UpdateExe))
@@ -415,20 +429,20 @@ namespace DrareNex
                 break;
             }
             if (string.IsNullOrEmpty(updateUpdateFile.Locpath) || string.IsNullOrEmpty(updateUpdateFile.Name) || string.IsNullOrEmpty(updateUpdateFile.Md5) || string.IsNullOrEmpty(updateUpdateFile.Uripath))
-                return;
+                return true;
             var downloadFullAddr = Update.CreateFolder(_params.Path.DownLoadFolder + updateUpdateFile.Locpath) + updateUpdateFile.Name;
             // 判断 Update 目录下是否存在文件，存在则判断 md5 是否合法，合法则直接用，不合法则删除重新下载。
             for (int i = 0; i <= 5; i++)
             {
                 if (Update.GetFileMd5(downloadFullAddr) == updateUpdateFile.Md5) break;
                 _webClient.DownloadFile(_params.Path.RemoteServer + updateUpdateFile.Uripath + updateUpdateFile.Name, downloadFullAddr);
-                if (i == 5) ShowUpdateFailWindow(Update.GetLan("log_MainMD5Compare"), null, true);
+                if (i == 5) return ShowUpdateFailWindow(Update.GetLan("log_MainMD5Compare"), null, true);
             }
 
             {
                 var newversion = new Version(FileVersionInfo.GetVersionInfo(_params.Path.NewUpdateExe).FileVersion);
                 var version = new Version(FileVersionInfo.GetVersionInfo(_params.Path.UpdateExe).FileVersion);
-                if (newversion.CompareTo(version) <= 0) return;
+                if (newversion.CompareTo(version) <= 0) return true;
                 try
                 {
                     if (File.Exists(_params.Path.OldUpdateExe))
@@ -436,10 +450,11 @@ namespace DrareNex
                     Directory.Move(_params.Path.UpdateExe, _params.Path.OldUpdateExe);
                     Directory.Move(_params.Path.NewUpdateExe, _params.Path.UpdateExe);
                     RestartSelfAsAdmin(_startArgs);
+                    return false;
                 }
                 catch (Exception ex)
                 {
-                    ShowUpdateFailWindow(Update.GetLan("log_UpdateUpdate"), ex, true);
+                    return ShowUpdateFailWindow(Update.GetLan("log_UpdateUpdate"), ex, true);
                 }
             }
 
@@ -488,7 +503,7 @@ namespace DrareNex
                         if (Update.GetFileMd5(downloadFullAddr) == needUpdateFile.Md5) break;
                         _webClient.DownloadFile(_params.Path.RemoteServer + needUpdateFile.Uripath + needUpdateFile.Name, downloadFullAddr);
                     }
-                    if (i > 5) ShowUpdateFailWindow(String.Format(Update.GetLan("log_FileMD5Compare"), needUpdateFile.Name), null, true);
+                    if (i > 5) return ShowUpdateFailWindow(String.Format(Update.GetLan("log_FileMD5Compare"), needUpdateFile.Name), null, true);
                 }
             }
             catch (Exception exception)
@@ -510,8 +525,7 @@ namespace DrareNex
                     Update.KillProcess(processName);
                 if (File.Exists(_params.Path.ConfigFile))
                     File.Delete(_params.Path.ConfigFile);
-                ReplaceApplicationFile();
-                WriteRegeditProductInfo();
+                if (!ReplaceApplicationFile() || !WriteRegeditProductInfo()) return;
                 RunAfterUpdateBat();
                 succed = true;
             }
@@ -527,11 +541,6 @@ namespace DrareNex
                     ShowUpdateInfoWindow(UpdateWindowType.UpdateComplete, "");
                     Process.Start(_params.Path.MainExe);
                     Dispatcher.Invoke(new Action(Close));
-                }
-                else
-                {
-                    StartRestore();
-                    ShowUpdateInfoWindow(UpdateWindowType.UpdateFailed, "");
                 }
             }
         }
@@ -551,7 +560,7 @@ namespace DrareNex
             process.Start();
         }
 
-        private void ReplaceApplicationFile()
+        private bool ReplaceApplicationFile()
         {
             var name = "";
             try
@@ -569,25 +578,27 @@ namespace DrareNex
             catch (IOException exception)
             {
                 StartRestore();
-                ShowUpdateFailWindow(
+                return ShowUpdateFailWindow(
                     String.Format(Update.GetLan("log_ReplaceFiles"), name), exception, true);
             }
+            return true;
         }
 
-        private void WriteRegeditProductInfo()
+        private bool WriteRegeditProductInfo()
         {
             try
             {
                 var rkParent = Registry.LocalMachine.OpenSubKey(_params.Path.ProductRegeditPath, true);
-                if (rkParent == null) return;
+                if (rkParent == null) return true;
                 rkParent.SetValue("version", _params.MainExeVersion);
                 rkParent.Close();
             }
             catch (Exception ex)
             {
                 StartRestore();
-                ShowUpdateFailWindow(Update.GetLan("log_WriteRegist"), ex, true);
+                return ShowUpdateFailWindow(Update.GetLan("log_WriteRegist"), ex, true);
             }
+            return true;
         }
 
         private static bool IsWindowsXp

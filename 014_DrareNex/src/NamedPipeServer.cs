@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
 using System.Security.AccessControl;
+using System.Security.Principal;
 using System.Threading;
 
 namespace DrareNex
@@ -41,13 +42,14 @@ namespace DrareNex
         private NamedPipeServerStream CreateNamedPipeServerStream()
         {
             var ps = new PipeSecurity();
-            // Users may read, write and open new instances but not change permissions. The creator
-            // and SYSTEM get full control.
+            // Users may read and write but neither open new instances nor change permissions. The
+            // current user, the creator and SYSTEM get full control.
             ps.AddAccessRule(new PipeAccessRule("Users",
                         PipeAccessRights.ReadData | PipeAccessRights.WriteData
                            | PipeAccessRights.ReadAttributes | PipeAccessRights.WriteAttributes
                            | PipeAccessRights.ReadExtendedAttributes | PipeAccessRights.WriteExtendedAttributes
-                           | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions, AccessControlType.Allow));
+                           | PipeAccessRights.ReadPermissions, AccessControlType.Allow));
+            ps.AddAccessRule(new PipeAccessRule(WindowsIdentity.GetCurrent().User, PipeAccessRights.FullControl, AccessControlType.Allow));
             ps.AddAccessRule(new PipeAccessRule("CREATOR OWNER", PipeAccessRights.FullControl, AccessControlType.Allow));
             ps.AddAccessRule(new PipeAccessRule("SYSTEM", PipeAccessRights.FullControl, AccessControlType.Allow));
             // Message mode with 1024-byte in and out buffers, and at most 64 instances of this
@@ -62,7 +64,7 @@ namespace DrareNex
                 ps);
             // Every stream stays in the pool, including those whose client has left, so Stop
             // closes all streams ever created here.
-            _serverPool.Add(serverStream);
+            lock (_serverPool) _serverPool.Add(serverStream);
             return serverStream;
         }
 
@@ -124,9 +126,12 @@ namespace DrareNex
 
         public void Stop()
         {
-            foreach (var item in _serverPool)
+            lock (_serverPool)
             {
-                DistroyObject(item);
+                foreach (var item in _serverPool)
+                {
+                    DistroyObject(item);
+                }
             }
         }
     }

@@ -22,7 +22,17 @@ namespace DrareNex
             while (Process.GetProcesses().Any(proc => Equals(proc.ProcessName, processName)))
             {
                 var processes = Process.GetProcesses().Where(proc => Equals(proc.ProcessName, processName));
-                foreach (var item in processes) item.Kill();
+                foreach (var item in processes)
+                {
+                    try
+                    {
+                        item.Kill();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // It exited on its own since the list was taken.
+                    }
+                }
                 Thread.Sleep(2000);
             }
         }
