@@ -101,15 +101,18 @@ namespace CyriDex.Pipe
             var messageType = parameter[1].ParameterType.GetGenericArguments()[0];
             // get callbacks with same type
             IList<Delegate> callbacks;
-            if (!_callbackDict.TryGetValue(messageType, out callbacks))
+            lock (_callbackDict)
             {
-                // Registering the same callback twice adds it twice, and it is then invoked twice
-                // per message.
-                _callbackDict.Add(messageType, new List<Delegate> { callback });
-            }
-            else
-            {
-                callbacks.Add(callback);
+                if (!_callbackDict.TryGetValue(messageType, out callbacks))
+                {
+                    // Registering the same callback twice adds it twice, and it is then invoked twice
+                    // per message.
+                    _callbackDict.Add(messageType, new List<Delegate> { callback });
+                }
+                else
+                {
+                    callbacks.Add(callback);
+                }
             }
         }
 
@@ -119,15 +122,18 @@ namespace CyriDex.Pipe
             var messageType = parameter[1].ParameterType.GetGenericArguments()[0];
             // get callbacks with same type
             IList<Delegate> callbacks;
-            if (!_callbackDict.TryGetValue(messageType, out callbacks))
+            lock (_callbackDict)
             {
-                return;
-            }
-            if (callbacks != null)
-            {
-                // Remove drops only the first matching entry, so a callback registered twice needs
-                // two Unregister calls.
-                callbacks.Remove(callback);
+                if (!_callbackDict.TryGetValue(messageType, out callbacks))
+                {
+                    return;
+                }
+                if (callbacks != null)
+                {
+                    // Remove drops only the first matching entry, so a callback registered twice needs
+                    // two Unregister calls.
+                    callbacks.Remove(callback);
+                }
             }
         }
 
@@ -139,10 +145,15 @@ namespace CyriDex.Pipe
 
             // get callbacks with same type
             IList<Delegate> callbacks;
-            // Messages with no registered handler are dropped silently.
-            if (!_callbackDict.TryGetValue(messageType, out callbacks))
+            lock (_callbackDict)
             {
-                return;
+                // Messages with no registered handler are dropped silently.
+                if (!_callbackDict.TryGetValue(messageType, out callbacks))
+                {
+                    return;
+                }
+                // A copy, so a handler may register or unregister while the others run.
+                callbacks = new List<Delegate>(callbacks);
             }
 
             foreach (var d in callbacks)

@@ -51,7 +51,10 @@ namespace CyriDex.Tests
             var paths = new BlockingCollection<string>();
             EventHandler<MessageEventArgs<InsertVideoMessage>> failing = (s, e) => { throw new InvalidOperationException("handler fails"); };
             EventHandler<MessageEventArgs<InsertVideoMessage>> handler = (s, e) => paths.Add(e.Message.FilePath);
+            EventHandler<MessageEventArgs<InsertVideoMessage>> once = null;
+            once = (s, e) => client.Unregister(once);
             client.Register(failing);
+            client.Register(once);
             client.Register(handler);
             Assert.True(client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port));
             client.Start();
