@@ -152,7 +152,11 @@ namespace SEP.UI.Views_.LoginWindow
                 {
                     // At most one custom chapter is kept. Any earlier entry with a negative value
                     // is removed before the new one is added. First throws when none exists, and
-                    // that case is ignored.
+                    // that case is ignored. With no metadata loaded the list starts empty.
+                    if (this.TeachingProgressSource == null)
+                    {
+                        this.TeachingProgressSource = new List<KeyValuePair<string, int>>();
+                    }
                     try
                     {
                         var customKvp =

@@ -21,6 +21,11 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
         /// </summary>
         private readonly bool _enableUpdateChapter;
 
+        /// <summary>
+        /// The latest chapter request; an answer to an earlier one is dropped.
+        /// </summary>
+        private int _chapterRequestId;
+
         #endregion
         #region 属性
 
@@ -238,6 +243,7 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
                 ConvertToString(GradeInfoComboBox.SelectedValue),
                 ConvertToString(SubjectInfoComboBox.SelectedValue),
                 ConvertToString(VersionInfoComboBox.SelectedValue));
+            var requestId = ++_chapterRequestId;
 
             //获取章节信息
             Task.Factory.StartNew(() =>
@@ -249,6 +255,10 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
                     // Invoke blocks the worker until the list has been replaced on the UI thread.
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                                                           {
+                                                              if (requestId != _chapterRequestId)
+                                                              {
+                                                                  return;
+                                                              }
                                                               IList<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
                                                               GetLeaf(list, chapterResponse.Nodes);
                                                               ChapterSource = list;

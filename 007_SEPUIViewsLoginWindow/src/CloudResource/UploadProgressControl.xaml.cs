@@ -98,16 +98,20 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
                 // The count is raised after Start returns, so a file counts as done only once
                 // Start has finished.
                 task.Start();
-                _viewModel.CurrentProgressCount++;
-                // When the finished count reaches the queued count, e.g. 3 of 3, the batch is
-                // reported complete and the counters reset for the next batch.
-                if (_viewModel.CurrentProgressCount == _viewModel.TotalProgressCount)
+                // The counts change under a lock, so a task added meanwhile is not reset away.
+                lock (_uploadTasks)
                 {
-                    // The handler is copied first so it cannot become null between the check and
-                    // the call.
-                    var eventHandler = AllUploadCompleted;
-                    if (eventHandler != null) eventHandler(this, EventArgs.Empty);
-                    ResetProgressControl();
+                    _viewModel.CurrentProgressCount++;
+                    // When the finished count reaches the queued count, e.g. 3 of 3, the batch is
+                    // reported complete and the counters reset for the next batch.
+                    if (_viewModel.CurrentProgressCount == _viewModel.TotalProgressCount)
+                    {
+                        // The handler is copied first so it cannot become null between the check and
+                        // the call.
+                        var eventHandler = AllUploadCompleted;
+                        if (eventHandler != null) eventHandler(this, EventArgs.Empty);
+                        ResetProgressControl();
+                    }
                 }
             }
         }
@@ -133,7 +137,7 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
         {
             // The total is raised before queueing so the consumer never sees the finished count
             // reach a total that is still too low.
-            _viewModel.TotalProgressCount++;
+            lock (_uploadTasks) _viewModel.TotalProgressCount++;
             _uploadTasks.TryAdd(task);
         }
         #endregion 

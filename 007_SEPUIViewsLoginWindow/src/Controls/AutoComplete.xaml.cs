@@ -28,8 +28,7 @@ namespace SEP.UI.Views_.LoginWindow.Controls
         private int _maxRecords = 10;
         private bool _clearOnEmpty = true;
         /// <summary>
-        /// Read once in the constructor to size the timer, so a later Delay change does not alter
-        /// the pause.
+        /// Sizes the timer in the constructor; a later Delay change resizes it.
         /// </summary>
         private int _delay = DefaultDelay;
 
@@ -37,7 +36,11 @@ namespace SEP.UI.Views_.LoginWindow.Controls
         public int Delay
         {
             get { return _delay; }
-            set { _delay = value; }
+            set
+            {
+                _delay = value;
+                if (_interval != null) _interval.Interval = value;
+            }
         }
 
         public int MaxRecords
