@@ -93,18 +93,20 @@ namespace CyriDex.Utils
         /// </summary>
         public String Read(String keyName)
         {
-            var rk = _baseRegistryKey.OpenSubKey(SubKey);
-            if (rk == null) return null;
-            try
+            using (var rk = _baseRegistryKey.OpenSubKey(SubKey))
             {
-                // A null keyName throws here, outside the try, and reaches the caller.
-                var value = rk.GetValue(keyName.ToUpper());
-                return value == null ? (String)null : value.ToString();
-            }
-            catch (Exception e)
-            {
-                ShowErrorMessage(e, "Reading registry " + keyName.ToUpper());
-                return null;
+                if (rk == null) return null;
+                try
+                {
+                    // A null keyName throws here, outside the try, and reaches the caller.
+                    var value = rk.GetValue(keyName.ToUpper());
+                    return value == null ? (String)null : value.ToString();
+                }
+                catch (Exception e)
+                {
+                    ShowErrorMessage(e, "Reading registry " + keyName.ToUpper());
+                    return null;
+                }
             }
         }
 
@@ -119,11 +121,13 @@ namespace CyriDex.Utils
             {
                 RegistryKey rk = _baseRegistryKey;
 
-                var rk2 = rk.CreateSubKey(SubKey);
-                if (rk2 != null)
+                using (var rk2 = rk.CreateSubKey(SubKey))
                 {
-                    rk2.SetValue(keyName.ToUpper(), Value, kind);
-                    result = 1;
+                    if (rk2 != null)
+                    {
+                        rk2.SetValue(keyName.ToUpper(), Value, kind);
+                        result = 1;
+                    }
                 }
             }
             catch (Exception e)
@@ -144,12 +148,13 @@ namespace CyriDex.Utils
             try
             {
                 RegistryKey rk = _baseRegistryKey;
-                var sk1 = rk.CreateSubKey(SubKey);
-
-                if (sk1 == null)
-                    return true;
-                else
-                    sk1.DeleteValue(KeyName);
+                using (var sk1 = rk.CreateSubKey(SubKey))
+                {
+                    if (sk1 == null)
+                        return true;
+                    else
+                        sk1.DeleteValue(KeyName);
+                }
 
                 return true;
             }
@@ -168,8 +173,10 @@ namespace CyriDex.Utils
             try
             {
                 RegistryKey rk = _baseRegistryKey;
-                var sk1 = rk.OpenSubKey(SubKey);
-                if (sk1 != null) rk.DeleteSubKeyTree(SubKey);
+                using (var sk1 = rk.OpenSubKey(SubKey))
+                {
+                    if (sk1 != null) rk.DeleteSubKeyTree(SubKey);
+                }
 
                 return true;
             }
@@ -188,8 +195,10 @@ namespace CyriDex.Utils
             try
             {
                 RegistryKey rk = _baseRegistryKey;
-                var sk1 = rk.OpenSubKey(SubKey);
-                return sk1 != null ? sk1.SubKeyCount : 0;
+                using (var sk1 = rk.OpenSubKey(SubKey))
+                {
+                    return sk1 != null ? sk1.SubKeyCount : 0;
+                }
             }
             catch (Exception e)
             {
@@ -203,8 +212,10 @@ namespace CyriDex.Utils
             try
             {
                 RegistryKey rk = _baseRegistryKey;
-                var sk1 = rk.OpenSubKey(SubKey);
-                return sk1 != null ? sk1.ValueCount : 0;
+                using (var sk1 = rk.OpenSubKey(SubKey))
+                {
+                    return sk1 != null ? sk1.ValueCount : 0;
+                }
             }
             catch (Exception e)
             {

@@ -10,7 +10,6 @@ namespace CyriDex.Utils.MessageBox
     /// </summary>
     public class DialogProvider : Sytazo.Windows.DialogProvider
     {
-        private MessageWindow _messageWindow;
         private const MessageBoxButton DefaultMessageBoxButton = MessageBoxButton.OK;
         private const MessageBoxImage DefaultMessageBoxImage = MessageBoxImage.None;
 
@@ -42,7 +41,9 @@ namespace CyriDex.Utils.MessageBox
 
         public override MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, DependencyObject owner = null)
         {
-            _messageWindow = new MessageWindow
+            // A window of its own for each call, so a dialog opened from inside another one leaves
+            // the outer result alone.
+            var messageWindow = new MessageWindow
             {
                 Message = messageBoxText,
                 Caption = caption,
@@ -52,25 +53,26 @@ namespace CyriDex.Utils.MessageBox
 
             if (owner != null && GetWindow(owner) != null)
             {
-                _messageWindow.Owner = GetWindow(owner);
+                messageWindow.Owner = GetWindow(owner);
             }
             else
             {
                 // With no usable owner, the dialog is tied to the application's main window.
-                _messageWindow.Owner = Application.Current.MainWindow;
+                messageWindow.Owner = Application.Current.MainWindow;
             }
 
-            _messageWindow.ShowDialog();
+            messageWindow.ShowDialog();
 
-            MessageBoxResult result = _messageWindow.MessageBoxResult;
-            _messageWindow = null;
+            MessageBoxResult result = messageWindow.MessageBoxResult;
 
             return result;
         }
 
         public MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, VkeMessageBoxImage icon, DependencyObject owner = null)
         {
-            _messageWindow = new MessageWindow
+            // A window of its own for each call, so a dialog opened from inside another one leaves
+            // the outer result alone.
+            var messageWindow = new MessageWindow
             {
                 Message = messageBoxText,
                 Caption = caption,
@@ -80,19 +82,18 @@ namespace CyriDex.Utils.MessageBox
 
             if (owner != null && GetWindow(owner) != null)
             {
-                _messageWindow.Owner = GetWindow(owner);
+                messageWindow.Owner = GetWindow(owner);
             }
             else
             {
-                _messageWindow.Owner = Application.Current.MainWindow;
+                messageWindow.Owner = Application.Current.MainWindow;
             }
 
-            _messageWindow.ShowDialog();
+            messageWindow.ShowDialog();
 
             // Closing without a button keeps the default set by MessageBoxButton, for example
             // Cancel or No.
-            int result = _messageWindow != null ? (int)_messageWindow.MessageBoxResult : 0;
-            _messageWindow = null;
+            int result = (int)messageWindow.MessageBoxResult;
 
             return (MessageBoxResult)result;
         }
