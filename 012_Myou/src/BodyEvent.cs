@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.Serialization;
 
 namespace Myou
@@ -22,7 +23,7 @@ namespace Myou
         public BodyEvent(string eventId)
         {
             EventId = eventId;
-            Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.Serialization;
 
 namespace Myou
@@ -18,7 +19,7 @@ namespace Myou
         public Error(string ex)
         {
             Context = ex;
-            Datetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            Datetime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -48,30 +48,45 @@ namespace Myou
         [DataMember(Order = 11, Name = "graphics")]
         public string Graphics;
 
+        private readonly ManualResetEvent _filled = new ManualResetEvent(false);
+
         /// <summary>
         /// Fields are filled on a thread-pool thread because the WMI and registry reads are slow.
-        /// Anything serialized before that work ends sends nulls, and an exception thrown there is
-        /// not caught here.
+        /// Serializing waits until that work ends, and an exception thrown there is not caught
+        /// here.
         /// </summary>
         public Header(string appName, string appVersion, string appKey)
         {
             ThreadPool.QueueUserWorkItem(obj =>
             {
-                // The device id hashes the first enabled adapter's MAC plus the app name, so it is
-                // stable per machine and app.
-                DeviceidMd5 = Info.Md5Str(Info.Mac + appName);
-                Appkey = appKey;
-                AppVersio = appVersion;
-                Res = Info.ScreenSize;
-                Os = Info.Os;
-                Osbit = Info.Osbit;
-                OsVersion = Environment.OSVersion.Version.ToString();
-                CPU = Info.CPU;
-                RAMSiz = Info.Arm;
-                Language = CultureInfo.CurrentCulture.Name;
-                Timezone = Info.TimeZone;
-                Graphics = Info.ScrrenType;
+                try
+                {
+                    // The device id hashes the first enabled adapter's MAC plus the app name, so it is
+                    // stable per machine and app.
+                    DeviceidMd5 = Info.Md5Str(Info.Mac + appName);
+                    Appkey = appKey;
+                    AppVersio = appVersion;
+                    Res = Info.ScreenSize;
+                    Os = Info.Os;
+                    Osbit = Info.Osbit;
+                    OsVersion = Environment.OSVersion.Version.ToString();
+                    CPU = Info.CPU;
+                    RAMSiz = Info.Arm;
+                    Language = CultureInfo.CurrentCulture.Name;
+                    Timezone = Info.TimeZone;
+                    Graphics = Info.ScrrenType;
+                }
+                finally
+                {
+                    _filled.Set();
+                }
             });
+        }
+
+        [OnSerializing]
+        private void WaitUntilFilled(StreamingContext context)
+        {
+            _filled.WaitOne();
         }
     }
 }

@@ -21,18 +21,21 @@ namespace Myou
         {
             get
             {
-                var mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-                var moc = mc.GetInstances();
-                foreach (var o in moc)
+                using (var mc = new ManagementClass("Win32_NetworkAdapterConfiguration"))
+                using (var moc = mc.GetInstances())
                 {
-                    var mo = (ManagementObject) o;
-                    // The first adapter with IP enabled wins. Returns null when none is found, and
-                    // the hash is then built from the app name alone.
-                    if ((bool) mo["IPEnabled"])
+                    foreach (var o in moc)
                     {
-                        return mo["MacAddress"].ToString().ToUpper();
+                        using (var mo = (ManagementObject) o)
+                        {
+                            // The first adapter with IP enabled wins. Returns null when none is found, and
+                            // the hash is then built from the app name alone.
+                            if ((bool) mo["IPEnabled"])
+                            {
+                                return mo["MacAddress"].ToString().ToUpper();
+                            }
+                        }
                     }
-                    mo.Dispose();
                 }
                 return null;
             }

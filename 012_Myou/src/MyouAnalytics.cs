@@ -107,16 +107,15 @@ namespace Myou
                 return;
             }
 
-            // Cached while still pending, but entries are not removed, so a later flush can send
-            // them again.
+            // What is cached leaves the buffer and the queue, so it is sent once, from the cache.
             foreach (var eventGroup in _tempEventDict.Values)
             {
                 (eventGroup as TaskItem)?.Cache();
             }
+            _tempEventDict.Clear();
 
-            // Enumerating the queue takes a snapshot without removing items, so the consumer may
-            // still post the same items.
-            foreach (var task in _taskCollection)
+            TaskItem task;
+            while (_taskCollection.TryTake(out task))
             {
                 task.Cache();
             }
@@ -176,9 +175,8 @@ namespace Myou
                 return;
             }
 
-            // The cast fails when an entry was created for a different T of the same class name;
-            // that buffer is then just cleared and its events are lost.
-            var task = _tempEventDict[eventId] as BatchEventTaskItem<T>;
+            // Every buffer is a batch task, whatever T it was created for.
+            var task = _tempEventDict[eventId] as TaskItem;
             if (task != null)
             {
                 _taskCollection.TryAdd(task);

@@ -125,7 +125,7 @@ namespace Myou
         {
             if (_myouAnalytics == null)
             {
-                throw new ArgumentNullException("Please call Init method to initialize Myou component.");
+                throw new InvalidOperationException("Please call Init method to initialize Myou component.");
             }
         }
     }
