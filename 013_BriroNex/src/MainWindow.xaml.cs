@@ -45,8 +45,9 @@ public partial class MainWindow
         var myThread = new Thread(() =>
         {
             Thread.Sleep(1000);
-            CreateFileInfoFile();
+            // Release.txt is written first, so the manifest lists the new one with its md5.
             CreateReleaseFile();
+            CreateFileInfoFile();
             Application.Current.Dispatcher.BeginInvoke(new Action(
                 () =>
                 {
