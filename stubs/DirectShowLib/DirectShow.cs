@@ -199,6 +199,21 @@ namespace DirectShowLib
         public IntPtr formatPtr;
     }
 
+    public static class DsUtils
+    {
+        /// <summary>
+        /// Frees the format block that the enumerator allocated.
+        /// </summary>
+        public static void FreeAMMediaType(AMMediaType mediaType)
+        {
+            if (mediaType.formatPtr != IntPtr.Zero)
+            {
+                Marshal.FreeCoTaskMem(mediaType.formatPtr);
+                mediaType.formatPtr = IntPtr.Zero;
+            }
+        }
+    }
+
     [StructLayout(LayoutKind.Sequential)]
     public struct DsRect
     {

@@ -55,16 +55,19 @@ namespace Sytazo.MediaDevice.Services.Videos
         /// <summary>
         /// Opens the device as a source filter in a new graph and reads the formats offered by its
         /// first capture pin. Any error ends the scan and returns whatever was gathered up to that
-        /// point.
+        /// point. The graph, filter, pin and enumerator are released, and each media type freed.
         /// </summary>
         public IList<VideoInfo.Resolution> GetAllAvailableResolution(IDeviceInfo videoInfo)
         {
             List<VideoInfo.Resolution> resolutions = new List<VideoInfo.Resolution>();
+            IBaseFilter deviceFilter = null;
+            IFilterGraph2 graphBuilder = null;
+            IPin capturePin = null;
+            IEnumMediaTypes mediaTypeEnum = null;
 
             try
             {
-                IBaseFilter deviceFilter = null;
-                IFilterGraph2 graphBuilder = new FilterGraph() as IFilterGraph2;
+                graphBuilder = new FilterGraph() as IFilterGraph2;
 
                 if (graphBuilder != null)
                 {
@@ -77,11 +80,10 @@ namespace Sytazo.MediaDevice.Services.Videos
                 }
 
                 // Index 0 takes the first capture pin. A device without one yields an empty list.
-                IPin capturePin = DsFindPin.ByCategory(deviceFilter, PinCategory.Capture, 0);
+                capturePin = DsFindPin.ByCategory(deviceFilter, PinCategory.Capture, 0);
 
                 if (capturePin != null)
                 {
-                    IEnumMediaTypes mediaTypeEnum;
                     capturePin.EnumMediaTypes(out mediaTypeEnum);
 
                     AMMediaType[] pinMediaTypes = new AMMediaType[1];
@@ -97,6 +99,7 @@ namespace Sytazo.MediaDevice.Services.Videos
                         // formatPtr is read as a VideoInfoHeader. Types whose header size or bit
                         // count is zero are skipped.
                         Marshal.PtrToStructure(pinMediaTypes[0].formatPtr, videInfo);
+                        DsUtils.FreeAMMediaType(pinMediaTypes[0]);
 
                         if (videInfo.BmiHeader.Size != 0 && videInfo.BmiHeader.BitCount != 0)
                         {
@@ -126,10 +129,25 @@ namespace Sytazo.MediaDevice.Services.Videos
             {
 
             }
+            finally
+            {
+                Release(mediaTypeEnum);
+                Release(capturePin);
+                Release(deviceFilter);
+                Release(graphBuilder);
+            }
 
             // Identical sizes reported by several formats collapse by value, then the list is
             // sorted by width.
             return resolutions.Distinct().OrderBy(d => d.Width).ToList(); ;
+        }
+
+        private static void Release(object comObject)
+        {
+            if (comObject != null && Marshal.IsComObject(comObject))
+            {
+                Marshal.ReleaseComObject(comObject);
+            }
         }
     }
 }
