@@ -93,9 +93,7 @@ namespace CyriDex.Utils.MessageBox
 
             // Closing without a button keeps the default set by MessageBoxButton, for example
             // Cancel or No.
-            int result = (int)messageWindow.MessageBoxResult;
-
-            return (MessageBoxResult)result;
+            return messageWindow.MessageBoxResult;
         }
     }
 }
