@@ -13,7 +13,7 @@ namespace CyriDex.UI.Helpers
         /// program, quoted when it holds spaces, then its arguments) hidden, without waiting. A
         /// program that is missing or not set is logged.
         /// </summary>
-        public static void RepaitDigipadDriverQuietly()
+        public static void RepairDigipadDriverQuietly()
         {
             var command = Regex.Match(Environment.ExpandEnvironmentVariables(AppConfigService.ConfigData.DigipadDriverRepairCommand),
                 "^\\s*(?:\"([^\"]+)\"|(\\S+))\\s*(.*)$");

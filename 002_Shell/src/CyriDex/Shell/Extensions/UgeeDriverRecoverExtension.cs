@@ -14,7 +14,7 @@ namespace CyriDex.Shell.Extensions
         public void Attach(App owner) {
             // Repair runs only when the launch setting is on; otherwise attaching changes nothing.
             if (AppConfigService.ConfigData.RepairUgeeDriverOnLaunch) {
-                CommandHelper.RepaitDigipadDriverQuietly();    
+                CommandHelper.RepairDigipadDriverQuietly();    
             }
         }
 
