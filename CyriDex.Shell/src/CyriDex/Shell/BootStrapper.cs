@@ -63,8 +63,7 @@ namespace CyriDex.Shell
         /// <returns></returns>
         protected override IRegionBehaviorFactory ConfigureDefaultRegionBehaviors()
         {
-            IRegionBehaviorFactory factory = base.ConfigureDefaultRegionBehaviors();
-            return factory;
+            return base.ConfigureDefaultRegionBehaviors();
         }
 
         /// <summary>

@@ -15,8 +15,7 @@ namespace CyriDex.Shell.Extensions
         {
             // Attaching this extension runs the whole Prism bootstrap in one call, so the caller
             // blocks until the modules are composed.
-            BootStrapper bootstapper = new BootStrapper();
-            bootstapper.Run();
+            new BootStrapper().Run();
         }
 
         /// <summary>
