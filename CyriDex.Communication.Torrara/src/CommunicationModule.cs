@@ -25,7 +25,6 @@ namespace CyriDex.Communication.Torrara
 
         #region Methods (3)
 
-        private  static Action clientAction;
         // Public Methods (1) 
 
         public override void Initialize()
