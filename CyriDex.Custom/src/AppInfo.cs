@@ -41,7 +41,7 @@ namespace CyriDex.Custom
             // non-WPF context or before the Application object exists fails here.
             Version = GetAttribute<AssemblyFileVersionAttribute>().Version;
             // A single shared SmtpClient instance is handed to every caller.
-            var client = new SmtpClient
+            SmtpClient = new SmtpClient
                 {
                     DeliveryMethod = SmtpDeliveryMethod.Network,
                     Credentials = new NetworkCredential("SMTP_USER_PLACEHOLDER", "SMTP_PASSWORD_PLACEHOLDER"),
@@ -49,7 +49,6 @@ namespace CyriDex.Custom
                     Port = 25,
                     EnableSsl = true
                 };
-            SmtpClient = client;
         }
 
         #endregion
@@ -137,8 +136,8 @@ namespace CyriDex.Custom
         /// Obtains a custom attribute. 
         /// 获取自定义特性。
         /// </summary>
-        /// <typeparam name="T">The custom attrubite.程序集特性。[1]_</typeparam>
-        /// <returns>Assembly attribubte.程序集的特性。[2]_</returns>
+        /// <typeparam name="T">The custom attribute.程序集特性。</typeparam>
+        /// <returns>Assembly attribute.程序集的特性。</returns>
         private static T GetAttribute<T>() where T : System.Attribute
         {
             // Resolves the assembly that defines the running WPF Application subclass, not this
@@ -148,8 +147,7 @@ namespace CyriDex.Custom
             var assembly = Assembly.GetAssembly(System.Windows.Application.Current.GetType());
             // Index 0 assumes the attribute is present; if the assembly lacks it, the empty array
             // makes this throw, which surfaces as a TypeInitializationException.
-            var addons = assembly.GetCustomAttributes(typeof(T), false)[0];
-            return (T)addons;
+            return (T)assembly.GetCustomAttributes(typeof(T), false)[0];
         }
 
         #endregion
