@@ -158,15 +158,15 @@ namespace CyriDex.Pipe
 
             foreach (var d in callbacks)
             {
-                var cacheType = typeof(MessageEventArgs<>).MakeGenericType(message.GetType());
+                var argsType = typeof(MessageEventArgs<>).MakeGenericType(messageType);
                 // A typed MessageEventArgs<T> is built by reflection because each stored delegate
                 // expects the typed argument, not the untyped one received.
-                var msgparam = Activator.CreateInstance(cacheType, new object[] { args.From, message });
+                var typedArgs = Activator.CreateInstance(argsType, new object[] { args.From, message });
                 try
                 {
                     // Exceptions thrown by one handler are logged, so the remaining handlers still
                     // run.
-                    d.DynamicInvoke(sender, msgparam);
+                    d.DynamicInvoke(sender, typedArgs);
                 }
                 catch (TargetInvocationException e)
                 {
