@@ -108,7 +108,7 @@ namespace CyriDex.Authorization
             SerialTextBox.TextChanged += (sender, args) => { ErrorTipTextBlock.Text = string.Empty; };
             // SourceInitialized is the earliest point the native handle exists, so the window
             // style is replaced here.
-            SourceInitialized += (sender, args) => Win32.SetWindowLong(new WindowInteropHelper((Window)sender).Handle, -16, 0x94C801C5);
+            SourceInitialized += (sender, args) => Win32.SetWindowLong(new WindowInteropHelper((Window)sender).Handle, (int)WindowLongFlags.GWL_STYLE, 0x94C801C5);
         }
 
         #endregion
