@@ -154,7 +154,7 @@ namespace SEP.UI.Views_.LoginWindow
 
             // The view model calls this action to move focus back to the address box when the
             // address is rejected.
-            ViewModel.InvaildServerIpAction = () => settingView.ServerIp.Focus();
+            ViewModel.InvalidServerIpAction = () => settingView.ServerIp.Focus();
         }
     }
 }

@@ -100,7 +100,7 @@ namespace SEP.UI.Views_.LoginWindow
         /// <summary>
         /// Called when the server address or port is not valid.
         /// </summary>
-        public Action InvaildServerIpAction { get; set; }
+        public Action InvalidServerIpAction { get; set; }
 
         /// <summary>
         /// Called once the login has succeeded; the window closes itself with it.
@@ -153,7 +153,7 @@ namespace SEP.UI.Views_.LoginWindow
             if (string.IsNullOrWhiteSpace(ServerIp) || Uri.CheckHostName(ServerIp.Trim()) == UriHostNameType.Unknown
                 || !int.TryParse(ServerPort, out port) || port < 1 || port > 65535)
             {
-                var action = InvaildServerIpAction;
+                var action = InvalidServerIpAction;
                 if (action != null)
                 {
                     action();

@@ -66,7 +66,7 @@ namespace CyriDex.Tests
             var account = CloudServerFixture.NewAccount("127.0.0.1:9093");
             var invalid = 0;
             var views = new List<LoginView>();
-            var viewModel = new LoginWindowViewModel(account) { InvaildServerIpAction = () => invalid++ };
+            var viewModel = new LoginWindowViewModel(account) { InvalidServerIpAction = () => invalid++ };
             viewModel.ViewSwitched += (s, e) => views.Add(e.View);
             Assert.Equal("127.0.0.1", viewModel.ServerIp);
             Assert.Equal("9093", viewModel.ServerPort);

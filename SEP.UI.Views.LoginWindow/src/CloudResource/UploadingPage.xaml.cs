@@ -39,7 +39,7 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
 
             // The three combo boxes are bound to lists of string/int pairs, so the key is shown
             // and the int value is selected.
-            foreach (var comboBox in new[] { TypeComboBox, RangeComboBox, TeachingPrograssComboBox })
+            foreach (var comboBox in new[] { TypeComboBox, RangeComboBox, TeachingProgressComboBox })
             {
                 comboBox.DisplayMemberPath = "Key";
                 comboBox.SelectedValuePath = "Value";
@@ -47,11 +47,11 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
 
             // Chapter is only set here, so the upload button refuses to start until a
             // teaching-progress item has been selected.
-            TeachingPrograssComboBox.SelectionChanged += (sender, e) =>
+            TeachingProgressComboBox.SelectionChanged += (sender, e) =>
             {
-                if (TeachingPrograssComboBox.SelectedValue != null)
+                if (TeachingProgressComboBox.SelectedValue != null)
                 {
-                    var selectedValue = int.Parse(TeachingPrograssComboBox.SelectedValue.ToString());
+                    var selectedValue = int.Parse(TeachingProgressComboBox.SelectedValue.ToString());
                     // A non-negative value indexes TeachingProcessItems directly; a negative value
                     // marks the custom chapter entry, whose text comes from the view model.
                     if (selectedValue >=0)
@@ -111,9 +111,9 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
         /// </summary>
         private void BtnCustom_OnClick(object sender, RoutedEventArgs e)
         {
-            if (TeachingPrograssComboBox.SelectedValue != null)
+            if (TeachingProgressComboBox.SelectedValue != null)
             {
-                var selectIndex = TeachingPrograssComboBox.SelectedIndex;
+                var selectIndex = TeachingProgressComboBox.SelectedIndex;
                 try
                 {
                     // An index past the end of TeachingProcessItems is taken to be the custom
@@ -203,12 +203,12 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
         {
             set
             {
-                TeachingPrograssComboBox.ItemsSource = value;
+                TeachingProgressComboBox.ItemsSource = value;
                 if (value != null && value.Count > 0)
                 {
                     // The last teaching-progress item is preselected; setting the index raises
                     // SelectionChanged, which fills in Chapter.
-                    TeachingPrograssComboBox.SelectedIndex = value.Count - 1;
+                    TeachingProgressComboBox.SelectedIndex = value.Count - 1;
                 }
             }
         }
