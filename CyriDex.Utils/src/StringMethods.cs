@@ -6,21 +6,21 @@ namespace CyriDex.Utils
     {
         /// <summary>
         /// Shortens str to finalLength characters, keeping its last endLength characters behind
-        /// "...". Example: length 30, tolerence 20, end 5, final 15 gives 7 chars + "..." + 5
+        /// "...". Example: length 30, tolerance 20, end 5, final 15 gives 7 chars + "..." + 5
         /// chars.
         /// </summary>
-        public static String ToUserFriendlyString(this String str, int tolerenceLength, int endLength, int finalLength)
+        public static String ToUserFriendlyString(this String str, int toleranceLength, int endLength, int finalLength)
         {
             var result = str;
             // Input that fails these checks comes back unchanged. finalLength - endLength must be
             // at least 3, or Substring throws.
-            if (!String.IsNullOrEmpty(str) && str.Length > tolerenceLength
-                && endLength < tolerenceLength && finalLength <= tolerenceLength)
+            if (!String.IsNullOrEmpty(str) && str.Length > toleranceLength
+                && endLength < toleranceLength && finalLength <= toleranceLength)
             {
-                const String ellispes = "...";
+                const String ellipsis = "...";
                 var end = str.Substring(str.Length - endLength, endLength);
-                var start = str.Substring(0, finalLength - endLength - ellispes.Length);
-                result = string.Format("{0}{1}{2}", start, ellispes, end);
+                var start = str.Substring(0, finalLength - endLength - ellipsis.Length);
+                result = string.Format("{0}{1}{2}", start, ellipsis, end);
             }
             return result;
         }

@@ -48,7 +48,7 @@ namespace CyriDex.Utils.MessageBox
                 Message = messageBoxText,
                 Caption = caption,
                 MessageBoxButton = button,
-                IrelevantMessageBoxImage = icon
+                IrrelevantMessageBoxImage = icon
             };
 
             if (owner != null && GetWindow(owner) != null)
@@ -63,9 +63,7 @@ namespace CyriDex.Utils.MessageBox
 
             messageWindow.ShowDialog();
 
-            MessageBoxResult result = messageWindow.MessageBoxResult;
-
-            return result;
+            return messageWindow.MessageBoxResult;
         }
 
         public MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, VkeMessageBoxImage icon, DependencyObject owner = null)

@@ -29,16 +29,15 @@ namespace CyriDex.Utils.MessageBox
 	                                   	     MessageBoxResult = GetButtonResult((Button)sender);
 	                                   	 };
 
-            // Runs on Loaded despite its name. The window is sized and centred before it is first
-            // drawn.
-            Loaded += MessageWindow_ContentRendered;
+            // The window is sized and centred before it is first drawn.
+            Loaded += MessageWindow_Loaded;
 
 	        this.YesButton.Click += onClose;
             this.NoButton.Click += onClose;
             this.CancelButton.Click += onClose;
 	    }
 
-	    void MessageWindow_ContentRendered(object sender, EventArgs e)
+	    void MessageWindow_Loaded(object sender, EventArgs e)
 	    {
 	        // Measures within the Max limits (800x350) so long messages wrap instead of growing
 	        // the window.
@@ -248,7 +247,7 @@ namespace CyriDex.Utils.MessageBox
         /// <summary>
         /// Stored only. The displayed icon depends on MessageBoxImage alone.
         /// </summary>
-        public MessageBoxImage IrelevantMessageBoxImage { get; set; }
+        public MessageBoxImage IrrelevantMessageBoxImage { get; set; }
         #endregion
 
 	}
