@@ -48,7 +48,7 @@ namespace Sytazo.MediaDevice.Services.Videos
             {
             }
 
-            return new List<VideoInfo.Resolution>(); ;
+            return new List<VideoInfo.Resolution>();
         }
 
 
@@ -90,7 +90,7 @@ namespace Sytazo.MediaDevice.Services.Videos
                     var fetched = IntPtr.Zero;
                     mediaTypeEnum.Next(1, pinMediaTypes, fetched);
 
-                    var videInfo = new VideoInfoHeader();
+                    var videoInfoHeader = new VideoInfoHeader();
                     var maxSize = 0;
                     var maxDepth = 0;
                     // Reads one media type per pass until the enumerator supplies no more.
@@ -98,27 +98,27 @@ namespace Sytazo.MediaDevice.Services.Videos
                     {
                         // formatPtr is read as a VideoInfoHeader. Types whose header size or bit
                         // count is zero are skipped.
-                        Marshal.PtrToStructure(pinMediaTypes[0].formatPtr, videInfo);
+                        Marshal.PtrToStructure(pinMediaTypes[0].formatPtr, videoInfoHeader);
                         DsUtils.FreeAMMediaType(pinMediaTypes[0]);
 
-                        if (videInfo.BmiHeader.Size != 0 && videInfo.BmiHeader.BitCount != 0)
+                        if (videoInfoHeader.BmiHeader.Size != 0 && videoInfoHeader.BmiHeader.BitCount != 0)
                         {
                             // Only formats at the highest bit depth seen are kept. For example,
                             // 640x480 at 16 bits followed by 1280x720 at 24 bits leaves just
                             // 1280x720 and any later 24-bit sizes.
-                            if (videInfo.BmiHeader.BitCount > maxDepth)
+                            if (videoInfoHeader.BmiHeader.BitCount > maxDepth)
                             {
                                 resolutions.Clear();
                                 maxSize = 0;
-                                maxDepth = videInfo.BmiHeader.BitCount;
+                                maxDepth = videoInfoHeader.BmiHeader.BitCount;
                             }
 
 
-                            resolutions.Add(new VideoInfo.Resolution { Width = videInfo.BmiHeader.Width, Height = videInfo.BmiHeader.Height });
+                            resolutions.Add(new VideoInfo.Resolution { Width = videoInfoHeader.BmiHeader.Width, Height = videoInfoHeader.BmiHeader.Height });
 
-                            if (videInfo.BmiHeader.Width > maxSize || videInfo.BmiHeader.Height > maxSize)
+                            if (videoInfoHeader.BmiHeader.Width > maxSize || videoInfoHeader.BmiHeader.Height > maxSize)
                             {
-                                maxSize = Math.Max(videInfo.BmiHeader.Width, videInfo.BmiHeader.Height);
+                                maxSize = Math.Max(videoInfoHeader.BmiHeader.Width, videoInfoHeader.BmiHeader.Height);
                             }
                         }
                         mediaTypeEnum.Next(1, pinMediaTypes, fetched);
@@ -139,7 +139,7 @@ namespace Sytazo.MediaDevice.Services.Videos
 
             // Identical sizes reported by several formats collapse by value, then the list is
             // sorted by width.
-            return resolutions.Distinct().OrderBy(d => d.Width).ToList(); ;
+            return resolutions.Distinct().OrderBy(d => d.Width).ToList();
         }
 
         private static void Release(object comObject)
