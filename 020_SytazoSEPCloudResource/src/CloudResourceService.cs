@@ -86,7 +86,7 @@ namespace Sytazo.SEP.CloudResource
             return response;
         }
 
-        public GetResourceChapterResponse GetResponseChapter(GetResourceChapterRequest request)
+        public GetResourceChapterResponse GetResourceChapter(GetResourceChapterRequest request)
         {
             return Post<GetResourceChapterResponse>(request);
         }

@@ -183,12 +183,12 @@ namespace CyriDex.Tests
         public void ChapterTreeAndTeachingProcess()
         {
             var service = LoggedInService();
-            var chapter = service.GetResponseChapter(new GetResourceChapterRequest("1", "101", "12", "1201"));
+            var chapter = service.GetResourceChapter(new GetResourceChapterRequest("1", "101", "12", "1201"));
             Assert.True(chapter.Succeed);
             Assert.Equal(new[] { "Numbers to 10", "Shapes" }, chapter.Nodes.Select(n => n.Name));
             Assert.Equal(new[] { "c1-1", "c1-2" }, chapter.Nodes[0].Children.Select(n => n.Id));
             Assert.Null(chapter.Nodes[1].Children);
-            Assert.Empty(service.GetResponseChapter(new GetResourceChapterRequest("9", "9", "9", "9")).Nodes);
+            Assert.Empty(service.GetResourceChapter(new GetResourceChapterRequest("9", "9", "9", "9")).Nodes);
 
             Assert.False(service.TeachingProcessLoaded);
             var item = Assert.Single(service.TeachingProcessItems);

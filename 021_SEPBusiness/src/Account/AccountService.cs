@@ -62,13 +62,13 @@ namespace SEP.Business.Account
             CurrentUser = string.IsNullOrEmpty(user) ? null : new UserInfo { UserId = user, Password = Cache.GetLoggedPassword(), UserPhoto = portrait };
         }
 
-        public LoginResponse Login(LoginReqeust reqeust)
+        public LoginResponse Login(LoginReqeust request)
         {
-            var response = ServerRequest.Post<LoginResponse>(WebAddress, reqeust, null);
+            var response = ServerRequest.Post<LoginResponse>(WebAddress, request, null);
             if (response.Succeed)
             {
                 TokenId = response.TokenId;
-                CurrentUser = new UserInfo { UserId = response.UserId, UserName = response.UserName, UserPhoto = response.UserPhoto, Password = reqeust.Password };
+                CurrentUser = new UserInfo { UserId = response.UserId, UserName = response.UserName, UserPhoto = response.UserPhoto, Password = request.Password };
                 IsLogged = true;
             }
             return response;

@@ -248,7 +248,7 @@ namespace SEP.UI.Views_.LoginWindow.CloudResource
             //获取章节信息
             Task.Factory.StartNew(() =>
             {
-                var chapterResponse = CloudServiceManager.CloudResourceService.GetResponseChapter(chapterRequest);
+                var chapterResponse = CloudServiceManager.CloudResourceService.GetResourceChapter(chapterRequest);
 
                 if (chapterResponse.Succeed)
                 {

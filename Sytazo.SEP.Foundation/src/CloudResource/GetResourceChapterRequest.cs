@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using Sytazo.Pipe.Http;
 
 namespace Sytazo.SEP.Foundation.CloudResource {
-    [Reqeust( CloudResourceApis.GetResponseChapter, ReqeustType.Post,
+    [Reqeust( CloudResourceApis.GetResourceChapter, ReqeustType.Post,
         ApiPrefix = CloudResourceApis.Prefix )]
     [DataContract]
     public class GetResourceChapterRequest : BasicPostRequest {

@@ -46,9 +46,9 @@ namespace Sytazo.SEP.Foundation.Services
         /// <summary>
         /// 登录
         /// </summary>
-        /// <param name="reqeust"></param>
+        /// <param name="request"></param>
         /// <returns></returns>
-        LoginResponse Login(LoginReqeust reqeust);
+        LoginResponse Login(LoginReqeust request);
 
         /// <summary>
         /// 退出登录

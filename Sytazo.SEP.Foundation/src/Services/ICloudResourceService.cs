@@ -66,7 +66,7 @@ namespace Sytazo.SEP.Foundation.Services
         /// </summary>
         /// <param name="request"></param>
         /// <returns></returns>
-        GetResourceChapterResponse GetResponseChapter(GetResourceChapterRequest request);
+        GetResourceChapterResponse GetResourceChapter(GetResourceChapterRequest request);
         /// <summary>
         /// 资源查询
         /// </summary>
