@@ -19,7 +19,7 @@ namespace Myou
         public string Appkey;
 
         [DataMember(Order = 2, Name = "app_version")]
-        public string AppVersio;
+        public string AppVersion;
 
         [DataMember(Order = 3, Name = "res")]
         public string Res;
@@ -37,7 +37,7 @@ namespace Myou
         public string CPU;
 
         [DataMember(Order = 8, Name = "ram_size")]
-        public string RAMSiz;
+        public string RAMSize;
 
         [DataMember(Order = 9, Name = "language")]
         public string Language;
@@ -65,16 +65,16 @@ namespace Myou
                     // stable per machine and app.
                     DeviceidMd5 = Info.Md5Str(Info.Mac + appName);
                     Appkey = appKey;
-                    AppVersio = appVersion;
+                    AppVersion = appVersion;
                     Res = Info.ScreenSize;
                     Os = Info.Os;
                     Osbit = Info.Osbit;
                     OsVersion = Environment.OSVersion.Version.ToString();
                     CPU = Info.CPU;
-                    RAMSiz = Info.Arm;
+                    RAMSize = Info.RAM;
                     Language = CultureInfo.CurrentCulture.Name;
                     Timezone = Info.TimeZone;
-                    Graphics = Info.ScrrenType;
+                    Graphics = Info.ScreenType;
                 }
                 finally
                 {

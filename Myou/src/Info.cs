@@ -75,7 +75,7 @@ namespace Myou
             }
         }
 
-        public static string Arm
+        public static string RAM
         {
             get
             {
@@ -105,19 +105,19 @@ namespace Myou
             get { return SystemParameters.PrimaryScreenWidth + "*" + SystemParameters.PrimaryScreenHeight; }
         }
 
-        public static string ScrrenType
+        public static string ScreenType
         {
             get
             {
 
-                string scrrenType = null;
+                string screenType = null;
                 var cimobject = new ManagementObjectSearcher("SELECT * FROM Win32_DesktopMonitor");
                 // The last monitor listed wins, and the result is null when there is none.
                 foreach (var mo in from ManagementObject mo in cimobject.Get() select mo)
                 {
-                    scrrenType = Convert.ToString(mo["Description"]);
+                    screenType = Convert.ToString(mo["Description"]);
                 }
-                return scrrenType;
+                return screenType;
 
             }
         }
@@ -126,7 +126,7 @@ namespace Myou
         {
             get
             {
-                var oSbit = string.Empty;
+                var osBit = string.Empty;
                 var options = new ConnectionOptions();
                 var scope = new ManagementScope("//localhost", options);
                 var query = new ObjectQuery("select AddressWidth from Win32_Processor");
@@ -137,9 +137,9 @@ namespace Myou
                 {
                     // Gives "x64" or "x32"; the last processor wins and the result is empty if
                     // there are none.
-                    oSbit = "x" + mo["AddressWidth"];
+                    osBit = "x" + mo["AddressWidth"];
                 }
-                return oSbit;
+                return osBit;
             }
         }
 

@@ -20,13 +20,13 @@ namespace Myou
         {
             get
             {
-                var t = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "UserAnalytics");
-                if (!Directory.Exists(t))
+                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "UserAnalytics");
+                if (!Directory.Exists(folder))
                 {
-                    Directory.CreateDirectory(t);
+                    Directory.CreateDirectory(folder);
                 }
 
-                return t;
+                return folder;
             }
         }
 
