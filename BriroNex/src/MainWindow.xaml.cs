@@ -70,7 +70,7 @@ public partial class MainWindow
         var arrFolder = new ArrayList();
         XmlHelper.GetFileList(AppDomain.CurrentDomain.BaseDirectory, arrFolder, arrFile);
         XmlHelper.CreateXmlDocument(_fileInfoPath);
-        var mainProcesName = Process.GetCurrentProcess().ProcessName;
+        var mainProcessName = Process.GetCurrentProcess().ProcessName;
         var root = XmlHelper.GetRoot(_fileInfoPath);
 
         Application.Current.Dispatcher.BeginInvoke(new Action(() => { ProgressBar.Maximum = arrFile.Count; }));
@@ -79,7 +79,7 @@ public partial class MainWindow
         {
             var filepath = obj.ToString();
             // Skips every path that contains the running process name, not only its own exe.
-            if (!filepath.Contains(mainProcesName))
+            if (!filepath.Contains(mainProcessName))
             {
                 var md5 = XmlHelper.GetFileMd5(filepath);
                 var name = XmlHelper.GetFileName(filepath);
