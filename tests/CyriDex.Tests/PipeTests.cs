@@ -159,7 +159,15 @@ namespace CyriDex.Tests
         public void ModuleGivesUpAfterFiveRefusedConnections()
         {
             var logPath = Path.Combine(LogService.LogFolder, DateTime.Now.ToString("yyyy-MM-dd") + ".log");
-            Func<int> failures = () => File.Exists(logPath) ? File.ReadAllText(logPath).Split(new[] { "client connect failed" }, StringSplitOptions.None).Length - 1 : 0;
+            // Read with FileShare.ReadWrite, so a read never makes the module's log write fail.
+            Func<int> failures = () =>
+            {
+                if (!File.Exists(logPath)) return 0;
+                using (var reader = new StreamReader(new FileStream(logPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd().Split(new[] { "client connect failed" }, StringSplitOptions.None).Length - 1;
+                }
+            };
             var before = failures();
             new CommunicationModule().Initialize();
             for (var i = 0; i < 50 && failures() < before + 5; i++)
