@@ -517,7 +517,7 @@ namespace DrareNex
 
         private void UpdateApplicationFiles()
         {
-            var succed = false;
+            var succeeded = false;
             try
             {
                 _isAutoUpdate = false;
@@ -527,7 +527,7 @@ namespace DrareNex
                     File.Delete(_params.Path.ConfigFile);
                 if (!ReplaceApplicationFile() || !WriteRegeditProductInfo()) return;
                 RunAfterUpdateBat();
-                succed = true;
+                succeeded = true;
             }
             catch (Exception ex)
             {
@@ -536,7 +536,7 @@ namespace DrareNex
             }
             finally
             {
-                if (succed)
+                if (succeeded)
                 {
                     ShowUpdateInfoWindow(UpdateWindowType.UpdateComplete, "");
                     Process.Start(_params.Path.MainExe);

@@ -14,17 +14,17 @@ namespace DrareNex
     /// </summary>
     public class NamedPipeServer
     {
-        private readonly string _pipName;
+        private readonly string _pipeName;
         private readonly List<NamedPipeServerStream> _serverPool;
 
-        public NamedPipeServer(string pipName)
+        public NamedPipeServer(string pipeName)
         {
-            _pipName = pipName;
+            _pipeName = pipeName;
             _serverPool = new List<NamedPipeServerStream>();
         }
 
         public event EventHandler<NamePipeEventArgs> MessageReceived;
-        private static void DistroyObject(NamedPipeServerStream npss)
+        private static void DestroyObject(NamedPipeServerStream npss)
         {
             npss.Close();
         }
@@ -54,7 +54,7 @@ namespace DrareNex
             ps.AddAccessRule(new PipeAccessRule("SYSTEM", PipeAccessRights.FullControl, AccessControlType.Allow));
             // Message mode with 1024-byte in and out buffers, and at most 64 instances of this
             // pipe name.
-            var serverStream = new NamedPipeServerStream(_pipName,
+            var serverStream = new NamedPipeServerStream(_pipeName,
                 PipeDirection.InOut,
                 64,
                 PipeTransmissionMode.Message,
@@ -81,8 +81,8 @@ namespace DrareNex
 
                 try
                 {
-                    bool isCannecting = true;
-                    while (isCannecting)
+                    bool isConnecting = true;
+                    while (isConnecting)
                     {
                         string line;
                         var sr = new StreamReader(npss);
@@ -95,13 +95,13 @@ namespace DrareNex
 
                             if (!npss.IsConnected)
                             {
-                                isCannecting = false;
+                                isConnecting = false;
                                 break;
                             }
                         }
 
                         if (!npss.IsConnected)
-                            isCannecting = false;
+                            isConnecting = false;
 
                         Thread.Sleep(50);
                     }
@@ -111,7 +111,7 @@ namespace DrareNex
                 }
                 finally
                 {
-                    DistroyObject(npss);
+                    DestroyObject(npss);
                 }
             }
         }
@@ -130,7 +130,7 @@ namespace DrareNex
             {
                 foreach (var item in _serverPool)
                 {
-                    DistroyObject(item);
+                    DestroyObject(item);
                 }
             }
         }

@@ -91,10 +91,10 @@ namespace DrareNex
             var arrFiles = new List<string>();
 
             GetFileList(AppDomain.CurrentDomain.BaseDirectory, arrDirs, arrFiles);
-            var spaceInBytes =
+            var spaceInKb =
                 arrFiles.Where(File.Exists).Aggregate(0.0, (current, file) => current + new FileInfo(file).Length/1024.0);
 
-            return spaceInBytes*2;
+            return spaceInKb*2;
         }
 
         /// <summary>
